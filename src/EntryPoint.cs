@@ -101,7 +101,7 @@ namespace Plugin
             var operations = PluginContext.Operations.GetHostRestaurant();
             item.DefaultTags.Add("RestaurantName", operations?.Name);
             item.DefaultTags.Add("DepartmentCode", operations?.DepartmentCode);
-            item.DefaultTags.Add("CompanyName", operations.CompanyName);
+            item.DefaultTags.Add("CompanyName", operations?.CompanyName);
             item.DefaultTags.Add("DepartmentId", operations?.DepartmentId.ToString());
         }
 
