@@ -1,7 +1,6 @@
 // Replacement for Sentry.Serilog, which no registry serves: a Serilog sink that hands each event on
 // to the Sentry SDK (the served Sentry package), as an event or as a breadcrumb by its level.
 using System;
-using Sentry;
 using Sentry.Serilog;
 using Serilog.Configuration;
 using Serilog.Core;
