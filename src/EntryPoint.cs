@@ -47,7 +47,7 @@ namespace Plugin
             }
             catch (Exception e)
             {
-                Log.Error(e.Message, e);
+                Log.Error(e, e.Message);
             }
         }
 
