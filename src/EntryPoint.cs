@@ -98,11 +98,11 @@ namespace Plugin
             item.DefaultTags.Add("TerminalsGroupId", terminalGroup?.Id.ToString());
             item.DefaultTags.Add("TerminalsGroupName", terminalGroup?.Name);
 
-            var operations = PluginContext.Operations.GetHostRestaurant();
-            item.DefaultTags.Add("RestaurantName", operations?.Name);
-            item.DefaultTags.Add("DepartmentCode", operations?.DepartmentCode);
-            item.DefaultTags.Add("CompanyName", operations?.CompanyName);
-            item.DefaultTags.Add("DepartmentId", operations?.DepartmentId.ToString());
+            var restaurant = PluginContext.Operations.GetHostRestaurant();
+            item.DefaultTags.Add("RestaurantName", restaurant?.Name);
+            item.DefaultTags.Add("DepartmentCode", restaurant?.DepartmentCode);
+            item.DefaultTags.Add("CompanyName", restaurant?.CompanyName);
+            item.DefaultTags.Add("DepartmentId", restaurant?.DepartmentId.ToString());
         }
 
         /// <summary>
